@@ -1,0 +1,161 @@
+using System.Threading.Tasks;
+using Microsoft.IdentityModel.Tokens;
+using Newtonsoft.Json;
+using SyleFen.Application.Interfaces;
+using SyleFen.DataLayer.Models;
+using SyleFen.WebApi.Model.SbModels;
+using RestSharp;
+
+namespace SyleFen.WebApi.Extension;
+
+public class SpProducer
+{
+    public static async ValueTask SendUpdateQuantityHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbUpdateQuantityModel data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "UpdateQuantity_Hook_List");
+       if (setting == null || setting.Value.IsNullOrEmpty())
+       {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        for (var index = 0; index < list.Length; index++)
+        {
+            var item = list[index];
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+        }
+    }
+    public static async ValueTask SendUpdatePersonHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbUpdatePersonModel data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "UpdatePerson_Hook_List");
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        for (var index = 0; index < list.Length; index++)
+        {
+            var item = list[index];
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+        }
+    }
+    public static async ValueTask SendUpdateProductHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbUpdateProductModel data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "UpdateProduct_Hook_List");
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        for (var index = 0; index < list.Length; index++)
+        {
+            var item = list[index];
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+        }
+    }
+    public static async ValueTask SendDeleteProductHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbDeleteProductModel data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "DeleteProduct_Hook_List");
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        for (var index = 0; index < list.Length; index++)
+        {
+            var item = list[index];
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+        }
+    }
+    public static async ValueTask SendDeletePersonHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbDeletePersonModel data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "DeletePerson_Hook_List");
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        for (var index = 0; index < list.Length; index++)
+        {
+            var item = list[index];
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+        }
+    }
+    public static async ValueTask SendGenericHook<T>(CancellationToken token,IAppContext? ctx,(CredentialModel credential,string key, T data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+        var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, values.Item2);
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        foreach (var item in list)
+        {
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item3);   
+        }
+    }
+    public static async Task sendPostRequest( IAppContext ctx,string url, string token , object body)
+    {
+        var client = new RestClient(new RestClientOptions
+        {
+            MaxTimeout = -1,
+        });
+        var request = new RestRequest(url, Method.Post);
+        request.AddHeader("Content-Type", "application/json");
+        request.AddHeader(token.Split(":")[0], token.Split(":")[1]);
+        request.AddBody(body, ContentType.Json);
+        var result = await client.ExecuteAsync(request);
+        if (result.IsSuccessful)
+        {
+            return;
+        }   
+        ctx.Logger.Log("sendPostRequest erorr",  result.ErrorException.ToString());
+    }
+}

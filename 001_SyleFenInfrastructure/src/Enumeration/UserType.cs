@@ -6,6 +6,7 @@ namespace SyleFen.Infrastructure.Enumeration
     public enum UserType
     {
         User = 1,
-        Visitor =2
+        Visitor =2,
+        Person =3
     }
 }

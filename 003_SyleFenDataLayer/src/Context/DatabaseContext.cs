@@ -8,6 +8,11 @@ namespace SyleFen.DataLayer.Context;
 /// </summary>
 public class DatabaseContext : IDatabaseContext, IDisposable
 {
+    public DatabaseContext(string connectionString)
+    {
+        ConnectionString = connectionString;
+    }
+
     public string Guid { get; set; } = null!;
 
     private string _connectionString;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Dapper;
 using SyleFen.Infrastructure.Enumeration;
 using SyleFen.DataLayer.Context;
-using SyleFen.Infrastructure.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Extensions.Logging;

@@ -5,6 +5,13 @@ namespace SyleFen.DataLayer.Repositories;
 
 #region IGenericRepository
 /// <summary>
+/// Marks every repository contract of the unit of work.
+/// </summary>
+public interface IGenericRepository
+{
+}
+
+/// <summary>
 /// Base for repositories; each one shares the DatabaseContext it was built with, so all calls of a
 /// repository use that context's one lazy connection.
 /// </summary>

@@ -34,5 +34,5 @@ public interface ISettingRepository : IGenericRepository
     /// <param name="value">مقدار</param>
     /// <param name="title">عنوان</param>
     /// <param name="settingUserId">کد کاربر</param>
-    Task STP_API_SetSettings(CredentialModel credential,  string keyName, string value, string title, int? settingUserId = null);
+    Task STP_API_SetSettings(CredentialModel credential,  string keyName, string value, string title = "", int? settingUserId = null);
 }

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using SyleFen.Application.Interfaces;
-using SyleFen.Application.Translation;
 using SyleFen.WebApi.Extension;
 using SyleFen.WebApi.Model.Product;
 

@@ -4,13 +4,9 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using SyleFen.Application.Interfaces;
-using SyleFen.Application.Repositories;
-using SyleFen.DataLayer.Enums;
 using SyleFen.WebApi.Model;
 using System.Security.Cryptography;
-using SyleFen.DataLayer.Helpers;
 using SyleFen.WebApi.Extension;
-using SyleFen.Application.Translation;
 
 namespace SyleFen.WebApi.Controllers;
 

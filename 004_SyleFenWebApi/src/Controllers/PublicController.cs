@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using SyleFen.Application.Interfaces;
 using SyleFen.Application.Models;
-using SyleFen.Application.Translation;
-using SyleFen.DataLayer.Enums;
 using SyleFen.WebApi.Extension;
 using SyleFen.WebApi.Model.SbModels;
 using System.IO.Compression;
@@ -26,8 +24,9 @@ namespace SyleFen.WebApi.Controllers
         [HttpPost]
         [Route("insert-location-point")]
         [Authorize]
-        public IActionResult post_InsertLocationPoint(InsertLocationPointModel model)
+        public async Task<IActionResult> post_InsertLocationPoint(InsertLocationPointModel model)
         {
+            await CTX.Uow.Extra.Value.STP_API_InsertLocationPoint(CTX.SessionUser.Credential, model.Points);
             Console.WriteLine("Location Lat:" + model.Points[0].Lat.ToString() + "  Long:" + model.Points[0].Lang.ToString());
             return Ok();
         }

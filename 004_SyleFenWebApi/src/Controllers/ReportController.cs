@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using SyleFen.Application.Interfaces;
-using SyleFen.Application.Repositories;
 using SyleFen.WebApi.Model.Report;
 
 namespace SyleFen.WebApi.Controllers;

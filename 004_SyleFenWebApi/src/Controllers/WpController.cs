@@ -12,7 +12,6 @@ using SyleFen.DataLayer.Models;
 using SyleFen.Infrastructure.Enumeration; 
 using SyleFen.WebApi.Model.SbModels;
 using System.Text.RegularExpressions;
-using WalletTemplate.WebApi.Controllers;
 using WooCommerceNET.WooCommerce.v3;
 
 namespace SyleFen.WebApi.Controllers

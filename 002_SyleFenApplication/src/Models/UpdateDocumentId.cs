@@ -1,0 +1,7 @@
+namespace SyleFen.Application.Models;
+
+public class UpdateDocumentId
+{
+    public int InvoiceId { get; set; }
+    public int DocumentId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace SyleFen.Application.Models.Wp;
+
+public class DashboardRequest
+{
+    public int AccountId { get; set; }
+}

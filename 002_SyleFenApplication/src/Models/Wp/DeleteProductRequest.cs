@@ -1,0 +1,6 @@
+namespace SyleFen.Application.Models.Wp;
+
+public class DeleteProductRequest
+{
+    public int ProductId { get; set; }
+}

@@ -1,0 +1,8 @@
+using SyleFen.DataLayer.Models;
+
+namespace SyleFen.Application.Models.Wp;
+
+public class ProductStockResponse
+{
+    public List<ProductVariation> LackInventoryVariations { get; set; } = new();
+}

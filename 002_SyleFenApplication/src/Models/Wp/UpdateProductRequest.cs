@@ -1,0 +1,6 @@
+namespace SyleFen.Application.Models.Wp;
+
+public class UpdateProductRequest
+{
+    public int ProductId { get; set; }
+}

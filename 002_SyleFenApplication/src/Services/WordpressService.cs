@@ -1,4 +1,6 @@
 using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.IdentityModel.Tokens;
 using SyleFen.Application.Interfaces;
 using SyleFen.Application.Models.Wp;
 using SyleFen.DataLayer.Models;
@@ -92,6 +94,610 @@ public static class WordpressService
     {
         var match = SkuPattern.Match(sku ?? "");
         return match.Success && int.TryParse(match.Groups[part].Value, out var value) ? value : null;
+    }
+
+    /// <summary>
+    /// The work of the per-item shop route, shared with its import.
+    /// </summary>
+    public static async Task<bool> UpdateUser(IAppContext CTX, UpdatePersonRequest model)
+    {
+        try
+        {
+            var syncUserModel = await WordpressService.WpApp.Value.Config.GetSyncUser();
+            var person = await CTX.Uow.Person.Value.STP_API_GetPerson(CTX.SessionUser.Credential, model.PersonId);
+            var parms = new Dictionary<string, string>();
+            parms.Add("users", person.AccountId.ToString());
+            parms["key"] = "pacc_sku";
+            var dbSku = await WordpressService.WpApp.Value.UserMeta.GetAll(parms);
+            var host = new Uri(WordpressService.WordpressApiUrl).Host;
+            if (host == "127.0.0.1")
+            {
+                host = "shop.example";
+            }
+
+            if (person.Mobile.IsNullOrEmpty())
+            {
+                return false;
+            }
+            person.Mobile = person.Mobile.Trim().TrimStart('0');
+            // Adjusted regex to include Unicode for Persian and Arabic numerals
+
+            
+
+            if (!Regex.Match(person.Mobile, "^[0۰]{0,1}[1-9۱۲۳۴۵۶۷۸۹]{1}[0-9۰۱۲۳۴۵۶۷۸۹]{9}$").Success)
+            {
+                return false;
+            }
+
+            var oldSku = dbSku.FirstOrDefault(w => w.value == person.AccountId.ToString() && w.key== "pacc_sku");
+            if (oldSku != null)
+            {
+                if (oldSku.user_id != null)
+                {
+                    var customer = await WordpressService.Wc.Value.Customer.Get(oldSku.user_id.Value);
+
+                    var newCustomerData = new WooCommerceNET.WooCommerce.v3.Customer
+                    {
+                        id = customer.id,
+                        email = "customers+" + person.Mobile + "@" + host,
+                    };
+
+
+                    if (syncUserModel.pacc_user_first_name)
+                    {
+                        newCustomerData.first_name = person.Title;
+                    }
+                    if (syncUserModel.pacc_user_address)
+                    {
+                        newCustomerData.shipping = new WooCommerceNET.WooCommerce.v3.CustomerShipping()
+                        {
+                            address_1 = person.Address,
+                        };
+                    }
+
+                    await WordpressService.Wc.Value.Customer.Update(oldSku.user_id.Value, newCustomerData);
+
+                    // update phone
+                    parms = new Dictionary<string, string>();
+                    parms["key"] = "digits_phone";
+                    var oldPhone = await WordpressService.WpApp.Value.UserMeta.GetAll(parms);
+                    var id = oldPhone.FirstOrDefault(w => w.user_id == oldSku.user_id && w.key == "digits_phone");
+                    if (id != null)
+                    {
+                        id.user_id = oldSku.user_id.Value;
+                        id.value = "+98" + person.Mobile;
+                        await WordpressService.WpApp.Value.UserMeta.Update(id.id.Value, id);
+                    }
+                    else
+                    {
+                        UserMeta u = new UserMeta()
+                        {
+                            key = "digits_phone",
+                            user_id = oldSku.user_id.Value,
+                            value = "+98" + person.Mobile
+                        };
+                        await WordpressService.WpApp.Value.UserMeta.Add(u);
+                    }
+
+
+                    parms["key"] = "digits_phone_no";
+                    var oldPhone_no = await WordpressService.WpApp.Value.UserMeta.GetAll(parms); ;
+                    id = oldPhone_no.FirstOrDefault(w => w.user_id == oldSku.user_id && w.key == "digits_phone_no");
+                    if (id != null)
+                    {
+                        id.user_id = oldSku.user_id.Value;
+                        id.value = person.Mobile;
+                        await WordpressService.WpApp.Value.UserMeta.Update(id.id.Value, id);
+                    }
+                    else
+                    {
+                        UserMeta u = new UserMeta()
+                        {
+                            key = "digits_phone_no",
+                            user_id = oldSku.user_id.Value,
+                            value = person.Mobile
+                        };
+                        await WordpressService.WpApp.Value.UserMeta.Add(u);
+                    }
+
+                    parms["key"] = "digt_countrycode";
+                    var oldCountryCode = await WordpressService.WpApp.Value.UserMeta.GetAll(parms); ;
+                    id = oldCountryCode.FirstOrDefault(w => w.user_id == oldSku.user_id && w.key == "digt_countrycode");
+                    if (id != null)
+                    {
+                        id.user_id = oldSku.user_id.Value;
+                        id.value = "+98";
+                        await WordpressService.WpApp.Value.UserMeta.Update(id.id.Value, id);
+                    }
+                    else
+                    {
+                        UserMeta u = new UserMeta()
+                        {
+                            key = "digt_countrycode",
+                            user_id = oldSku.user_id.Value,
+                            value = "+98"
+                        };
+                        await WordpressService.WpApp.Value.UserMeta.Add(u);
+                    }
+                }
+
+            }
+            else
+            {
+                Customer newCustomer = new Customer() { username = person.Mobile, email = "customers+" + person.Mobile + "@" + host, password = "<customer-default-password>" };
+                if (syncUserModel.pacc_user_first_name)
+                {
+                    newCustomer.first_name = person.Title;
+                }
+                if (syncUserModel.pacc_user_address)
+                {
+                    newCustomer.shipping = new WooCommerceNET.WooCommerce.v3.CustomerShipping() { address_1 = person.Address };
+                }
+
+                newCustomer = await WordpressService.Wc.Value.Customer.Add(newCustomer);
+                await WordpressService.WpApp.Value.UserMeta.Add(new UserMeta() { key = "pacc_sku", user_id = newCustomer.id, value = person.AccountId.ToString() });
+                await WordpressService.WpApp.Value.UserMeta.Add(new UserMeta() { key = "digits_phone", user_id = newCustomer.id, value = "+98" + person.Mobile });
+                await WordpressService.WpApp.Value.UserMeta.Add(new UserMeta() { key = "digits_phone_no", user_id = newCustomer.id, value = person.Mobile });
+                await WordpressService.WpApp.Value.UserMeta.Add(new UserMeta() { key = "digt_countrycode", user_id = newCustomer.id, value = "+98" });
+            }
+            return true;
+        }
+        catch (Exception ex)
+        {
+            CTX.Logger.Log(ex.Message, "users/update");
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// The work of the per-item shop route, shared with its import.
+    /// </summary>
+    public static async Task UpdateProductGroup(IAppContext CTX, int groupId, int number)
+    {
+        var syncProductGroupModel = await WordpressService.WpApp.Value.Config.GetSyncProductGroup();
+        var group = await CTX.Uow.Product.Value.STP_API_GetProductGroup(CTX.SessionUser.Credential, groupId, number);
+        var categories = await WordpressService.Wc.Value.Category.GetAll();
+        var parms = new Dictionary<string, string>();
+        parms.Add("values", group.Id + "-" + number);
+        parms.Add("key", "pacc_sku_group");
+        var dbProductGroup = await WordpressService.WpApp.Value.TermMeta.GetAll(parms);
+        var oldSku = dbProductGroup.Where(w => w.value == group.Id + "-" + group.Number).FirstOrDefault();
+        if (oldSku != null)
+        {
+            if (oldSku.term_id != null)
+            {
+                var category = await WordpressService.Wc.Value.Category.Get(oldSku.term_id.Value);
+                var newCategory = new WooCommerceNET.WooCommerce.v3.ProductCategory()
+                {
+                    id = category.id,
+                };
+                if (syncProductGroupModel.pacc_product_category_name)
+                {
+                    newCategory.name = group.Title;
+                }
+
+                await WordpressService.Wc.Value.Category.Update(oldSku.term_id.Value, newCategory);
+            }
+        }
+        else
+        {
+            var productCategory = new WooCommerceNET.WooCommerce.v3.ProductCategory()
+            {
+                slug = group.Title + group.Id + "-" + group.Number,
+            };
+            if (syncProductGroupModel.pacc_product_category_name)
+            {
+                productCategory.name = group.Title;
+            }
+            productCategory = await WordpressService.Wc.Value.Category.Add(productCategory);
+            var newTerm = new TermMeta() { key = "pacc_sku_group", term_id = productCategory.id, value = group.Id + "-" + group.Number };
+            await WordpressService.WpApp.Value.TermMeta.Add(newTerm);
+        }
+    }
+
+    /// <summary>
+    /// The work of the per-item shop route, shared with its import.
+    /// </summary>
+    public static async Task UpdateProductImage(IAppContext CTX, int productId)
+    {
+        var syncProductModel = await WordpressService.WpApp.Value.Config.GetSyncProduct();
+        var product = await CTX.Uow.Product.Value.STP_API_GetProduct(CTX.SessionUser.Credential, productId);
+
+        var parms = new Dictionary<string, string>();
+        parms.Add("sku", product.Id.ToString());
+        var wpProducts = await WordpressService.Wc.Value.Product.GetAll(parms);
+        var groupIds = new[] { product.GroupId1, product.GroupId2, product.GroupId3, product.GroupId4 };
+        var groups = await WordpressService.WpApp.Value.TermMeta.GetAll(
+            new Dictionary<string, string>() {
+                { "values", String.Join(",", groupIds.Where(w=>w!=null)) },
+                {"key","pacc_sku"}
+            }
+        );
+
+        var newProduct = new WooCommerceNET.WooCommerce.v3.Product();
+        var oldProduct = wpProducts.FirstOrDefault(a => a.sku == product.Id.ToString());
+        if (oldProduct != null)
+        {
+            newProduct.id = oldProduct.id;
+        }
+        else
+        {
+            newProduct.sku = product.Id.ToString();
+        }
+
+        if (syncProductModel.pacc_product_name)
+        {
+            newProduct.name = product.Title;
+        }
+        if (syncProductModel.pacc_product_description)
+        {
+            newProduct.description = product.Comment;
+        }
+        if (syncProductModel.pacc_product_categories)
+        {
+            newProduct.categories = new List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine>();
+            foreach (var groupId in groupIds)
+            {
+                if (groupId == null) { continue; }
+                var group = groups.FirstOrDefault(w => w.value == groupId.ToString());
+                if (group != null)
+                {
+                    newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                }
+            }
+        }
+
+        if (oldProduct != null)
+        {
+            await WordpressService.Wc.Value.Product.Update(newProduct.id.Value, newProduct);
+        }
+        else
+        {
+            await WordpressService.Wc.Value.Product.Add(newProduct);
+        }
+    }
+
+    /// <summary>
+    /// The work of the per-item shop route, shared with its import.
+    /// </summary>
+    public static async Task<IActionResult> UpdateProduct(IAppContext CTX, UpdateProductRequest model)
+    {
+        var warehouse = await WordpressService.WpApp.Value.Config.GetWarehouse();
+        if (warehouse.pacc_warehouse == null) { return new BadRequestResult(); }
+
+
+
+        var syncProductModel = await WordpressService.WpApp.Value.Config.GetSyncProduct();
+
+
+        var product = await CTX.Uow.Product.Value.STP_API_GetProduct(CTX.SessionUser.Credential, model.ProductId);
+        if (product == null) { return new NotFoundResult(); }
+
+
+
+        var parms = new Dictionary<string, string>();
+        parms.Add("sku", product.Id.ToString());
+        var wpProducts = await WordpressService.Wc.Value.Product.GetAll(parms);
+
+        var groups = await WordpressService.WpApp.Value.TermMeta.GetAll(
+            new Dictionary<string, string>() {
+                { "values", String.Join(",", new [] { product.GroupId1,product.GroupId2,product.GroupId3,product.GroupId4}.Where(w=>w!=null)) },
+                {"key","pacc_sku_group"}
+            }
+        );
+
+        var oldProduct = wpProducts.FirstOrDefault(a => a.sku == product.Id.ToString());
+        if (oldProduct != null)
+        {
+            var newProduct = new WooCommerceNET.WooCommerce.v3.Product
+            {
+                id = oldProduct.id,
+                manage_stock = true,
+            };
+            newProduct.meta_data = new List<WooCommerceNET.WooCommerce.v2.ProductMeta>() { new WooCommerceNET.WooCommerce.v2.ProductMeta() { key = "pacc_product_unit", value = product.FstUnit } };
+
+            if (syncProductModel.pacc_product_name)
+            {
+                newProduct.name = product.Title;
+            }
+            if (syncProductModel.pacc_product_description)
+            {
+                newProduct.description = product.Comment;
+            }
+            if (syncProductModel.pacc_product_categories)
+            {
+                newProduct.categories = new List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine>();
+
+                if (product.GroupId1 != null)
+                {
+                    var group = groups.FirstOrDefault(w => w.value == product.GroupId1.ToString() + "-1");
+                    if (group != null)
+                    {
+                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                    }
+                }
+                if (product.GroupId2 != null)
+                {
+                    var group = groups.FirstOrDefault(w => w.value == product.GroupId2.ToString()+"-2");
+                    if (group != null)
+                    {
+                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                    }
+                }
+                if (product.GroupId3 != null)
+                {
+                    var group = groups.FirstOrDefault(w => w.value == product.GroupId3.ToString()+"-3");
+                    if (group != null)
+                    {
+                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                    }
+                }
+                if (product.GroupId4 != null)
+                {
+                    var group = groups.FirstOrDefault(w => w.value == product.GroupId4.ToString()+"-4");
+                    if (group != null)
+                    {
+                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                    }
+                }
+
+
+            }
+
+            oldProduct = await WordpressService.Wc.Value.Product.Update(newProduct.id.GetValueOrDefault(), newProduct);
+        }
+        else
+        {
+            var newProduct = new WooCommerceNET.WooCommerce.v3.Product
+            {
+                sku = product.Id.ToString(),
+                manage_stock = true,
+                meta_data = new List<WooCommerceNET.WooCommerce.v2.ProductMeta>()
+                {
+                    new WooCommerceNET.WooCommerce.v2.ProductMeta() { key = "pacc_product_unit", value = product.FstUnit }
+                },
+            };
+            if (syncProductModel.pacc_product_name)
+            {
+                newProduct.name = product.Title;
+            }
+            if (syncProductModel.pacc_product_description)
+            {
+                newProduct.description = product.Comment;
+            }
+            if (syncProductModel.pacc_product_categories)
+            {
+                newProduct.categories = new List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine>();
+                if (product.GroupId1 != null)
+                {
+                    var group = groups.FirstOrDefault(w => w.value == product.GroupId1.ToString() + "-1");
+                    if (group != null)
+                    {
+                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                    }
+                }
+                if (product.GroupId2 != null)
+                {
+                    var group = groups.FirstOrDefault(w => w.value == product.GroupId2.ToString() + "-2");
+                    if (group != null)
+                    {
+                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                    }
+                }
+                if (product.GroupId3 != null)
+                {
+                    var group = groups.FirstOrDefault(w => w.value == product.GroupId3.ToString() + "-3");
+                    if (group != null)
+                    {
+                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                    }
+                }
+                if (product.GroupId4 != null)
+                {
+                    var group = groups.FirstOrDefault(w => w.value == product.GroupId4.ToString() + "-4");
+                    if (group != null)
+                    {
+                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+                    }
+                }
+            }
+            oldProduct = await WordpressService.Wc.Value.Product.Add(newProduct);
+        }
+
+
+        var variations = await CTX.Uow.Product.Value.STP_API_WP_SelectProductsRemain(CTX.SessionUser.Credential, warehouse.pacc_warehouse.Value, model.ProductId, 1);
+        var priceConfig = await WordpressService.WpApp.Value.Config.GetPriceConfig();
+
+        var newParent = new WooCommerceNET.WooCommerce.v3.Product
+        {
+            manage_stock = true,
+            id = oldProduct.id
+        };
+
+        var productsVariations = variations.Where(w => w.ProductId.ToString() == oldProduct.sku);
+        if (productsVariations.Count() > 0)
+        {
+            var productSizes = new Lazy<List<ProductSize>>(() => { return CTX.Uow.Product.Value.STP_API_SelectProductSizes(CTX.SessionUser.Credential).Result; });
+            var productColors = new Lazy<List<ProductColor>>(() => { return CTX.Uow.Product.Value.STP_API_SelectProductColors(CTX.SessionUser.Credential).Result; });
+            Lazy<List<WooCommerceNET.WooCommerce.v3.Variation>> variationsWP = new Lazy<List<WooCommerceNET.WooCommerce.v3.Variation>>(() => { return WordpressService.Wc.Value.Product.Variations.GetAll(oldProduct.id).Result; });
+
+            foreach (var productVariation in productsVariations)
+            {
+                var vA = productVariation;
+                if (vA.Size == null && vA.Color == null)
+                {
+                    newParent.stock_quantity = vA.Quantity == null ? null : (int)vA.Quantity;
+                    continue;
+                }
+                newParent.type = "variable";
+                string sku = "";
+                if (vA.Size != null && vA.Color != null)
+                {
+                    sku = oldProduct.sku + "-c" + vA.Color + "-s" + vA.Size;
+                }
+                else if (vA.Size != null)
+                {
+                    sku = oldProduct.sku + "-s" + vA.Size;
+                }
+                else if (vA.Color != null)
+                {
+                    sku = oldProduct.sku + "-c" + vA.Color;
+                }
+
+                var updateVariation = new WooCommerceNET.WooCommerce.v3.Variation()
+                {
+                    stock_quantity = vA.Quantity == null ? null : (int)vA.Quantity,
+                    manage_stock = true,
+                };
+                switch (priceConfig.pacc_regular_price)
+                {
+                    case "SalePrice1": updateVariation.regular_price = product.SalePrice1; break;
+                    case "SalePrice2": updateVariation.regular_price = product.SalePrice2; break;
+                    case "SalePrice3": updateVariation.regular_price = product.SalePrice3; break;
+                    case "SalePrice4": updateVariation.regular_price = product.SalePrice4; break;
+                    case "SalePrice5": updateVariation.regular_price = product.SalePrice5; break;
+                    case "UserPrice": updateVariation.regular_price = product.UserPrice; break;
+                    default: updateVariation.regular_price = product.UserPrice; break;
+                }
+                switch (priceConfig.pacc_sale_price)
+                {
+                    case "SalePrice1": updateVariation.sale_price = product.SalePrice1; break;
+                    case "SalePrice2": updateVariation.sale_price = product.SalePrice2; break;
+                    case "SalePrice3": updateVariation.sale_price = product.SalePrice3; break;
+                    case "SalePrice4": updateVariation.sale_price = product.SalePrice4; break;
+                    case "SalePrice5": updateVariation.sale_price = product.SalePrice5; break;
+                    case "UserPrice": updateVariation.sale_price = product.UserPrice; break;
+                    default: updateVariation.sale_price = product.UserPrice; break;
+                }
+                var wpVariation = variationsWP.Value.FirstOrDefault(w => w.sku == sku);
+                if (wpVariation == null)
+                {
+                    updateVariation.sku = sku;
+                    updateVariation.attributes = new List<WooCommerceNET.WooCommerce.v3.VariationAttribute>();
+                    if (vA.Size != null)
+                    {
+                        var size = productSizes.Value.FirstOrDefault(w => w.Id == vA.Size && w.Id == vA.Size);
+                        updateVariation.attributes.Add(new WooCommerceNET.WooCommerce.v3.VariationAttribute() { name = "سایز", option = size.Title });
+                    }
+                    if (vA.Color != null)
+                    {
+                        var color = productColors.Value.FirstOrDefault(w => w.Id == vA.Color);
+                        updateVariation.attributes.Add(new WooCommerceNET.WooCommerce.v3.VariationAttribute() { name = "رنگ", option = color.Title });
+                    }
+                    await WordpressService.Wc.Value.Product.Variations.Add(updateVariation, oldProduct.id.GetValueOrDefault());
+                }
+                else
+                {
+                    await WordpressService.Wc.Value.Product.Variations.Update(wpVariation.id.GetValueOrDefault(), updateVariation, oldProduct.id.GetValueOrDefault());
+                }
+
+            }
+        }
+        else
+        {
+            switch (priceConfig.pacc_regular_price)
+            {
+                case "SalePrice1": newParent.regular_price = product.SalePrice1; break;
+                case "SalePrice2": newParent.regular_price = product.SalePrice2; break;
+                case "SalePrice3": newParent.regular_price = product.SalePrice3; break;
+                case "SalePrice4": newParent.regular_price = product.SalePrice4; break;
+                case "SalePrice5": newParent.regular_price = product.SalePrice5; break;
+                case "UserPrice": newParent.regular_price = product.UserPrice; break;
+                default: newParent.regular_price = product.UserPrice; break;
+            }
+            switch (priceConfig.pacc_sale_price)
+            {
+                case "SalePrice1": newParent.sale_price = product.SalePrice1; break;
+                case "SalePrice2": newParent.sale_price = product.SalePrice2; break;
+                case "SalePrice3": newParent.sale_price = product.SalePrice3; break;
+                case "SalePrice4": newParent.sale_price = product.SalePrice4; break;
+                case "SalePrice5": newParent.sale_price = product.SalePrice5; break;
+                case "UserPrice": newParent.sale_price = product.UserPrice; break;
+                default: newParent.sale_price = product.UserPrice; break;
+            }
+        }
+
+        await WordpressService.Wc.Value.Product.Update(newParent.id.GetValueOrDefault(), newParent);
+        return new OkObjectResult("test");
+    }
+
+    /// <summary>
+    /// The work of the per-item shop route, shared with its import.
+    /// </summary>
+    public static async Task UpdateVariation(IAppContext CTX, UpdateVariationRequest model)
+    {
+
+        var newParm = new Dictionary<string, string>();
+        newParm.Add("sku", model.ProductId.ToString());
+        var products = await WordpressService.Wc.Value.Product.GetAll(newParm);
+
+        var productSizes = new Lazy<List<ProductSize>>(() => { return CTX.Uow.Product.Value.STP_API_SelectProductSizes(CTX.SessionUser.Credential).Result; });
+        var productColors = new Lazy<List<ProductColor>>(() => { return CTX.Uow.Product.Value.STP_API_SelectProductColors(CTX.SessionUser.Credential).Result; });
+
+        foreach (var product in products)
+        {
+            var parentProduct = new WooCommerceNET.WooCommerce.v3.Product()
+            {
+                id = product.id,
+            };
+
+            Lazy<List<WooCommerceNET.WooCommerce.v3.Variation>> variations = new Lazy<List<WooCommerceNET.WooCommerce.v3.Variation>>(() => { return WordpressService.Wc.Value.Product.Variations.GetAll(product.id).Result; });
+
+            if ((model.Size != null && model.Size != 0) || (model.Color != null && model.Color != 0))
+            {
+                parentProduct.type = "variable";
+                parentProduct.manage_stock = true;
+
+                string sku = "";
+                if (model.Size != null && model.Size != 0 && model.Color != null && model.Color != 0)
+                {
+                    sku = product.sku + "-s" + model.Size + "-c" + model.Color;
+                }
+                else if (model.Size != null && model.Size != 0)
+                {
+                    sku = product.sku + "-s" + model.Size;
+                }
+                else if (model.Color != null && model.Color != 0)
+                {
+                    sku = product.sku + "-c" + model.Color;
+                }
+                var updatePerson_Hook = variations.Value.FirstOrDefault(w => w.sku == sku);
+                if (updatePerson_Hook == null)
+                {
+                    var variation = new WooCommerceNET.WooCommerce.v3.Variation()
+                    {
+                        sku = sku,
+                        stock_quantity = model.Quantity,
+                        manage_stock = true,
+                        attributes = new List<WooCommerceNET.WooCommerce.v3.VariationAttribute>()
+                    };
+                    if (model.Size != null)
+                    {
+                        var size = productSizes.Value.FirstOrDefault(w => model.Size != null && w.Id == model.Size && w.Id == model.Size);
+                        variation.attributes.Add(new WooCommerceNET.WooCommerce.v3.VariationAttribute() { name = "سایز", option = size.Title });
+                    }
+                    if (model.Color != null)
+                    {
+                        var color = productColors.Value.FirstOrDefault(w => model.Color != null && w.Id == model.Color);
+                        variation.attributes.Add(new WooCommerceNET.WooCommerce.v3.VariationAttribute() { name = "رنگ", option = color.Title });
+                    }
+                    await WordpressService.Wc.Value.Product.Variations.Add(variation, product.id.Value);
+                }
+                else
+                {
+                    await WordpressService.Wc.Value.Product.Variations.Update(
+                        updatePerson_Hook.id.Value,
+                        new Variation { stock_quantity = model.Quantity, manage_stock = true },
+                        product.id.Value);
+                }
+            }
+            else
+            {
+                parentProduct.manage_stock = true;
+                parentProduct.stock_quantity = model.Quantity;
+                await WordpressService.Wc.Value.Product.Update(parentProduct.id.Value, parentProduct);
+            }
+        }
     }
 
     public static ValueTask ImportUsers(CancellationToken token, IAppContext ctx, CredentialModel credential) =>

@@ -9,6 +9,8 @@ using Microsoft.Extensions.DependencyInjection;
 using ShopStub;
 using SqlServerStub;
 using SyleFen.Application.Interfaces;
+using SyleFen.Application.Services;
+using SyleFen.DataLayer.Models;
 using SyleFen.Infrastructure.Enumeration;
 using Xunit;
 
@@ -69,8 +71,37 @@ public class ApiFixture : IAsyncLifetime
     }
 
     /// <summary>
+    /// Stores the shop connection as /v1/wp/login stores it, for institute A, and connects.
+    /// </summary>
+    public async Task ConnectShop()
+    {
+        using var scope = Factory.Services.CreateScope();
+        var context = scope.ServiceProvider.GetRequiredService<IAppContext>();
+        var credential = new CredentialModel { ApplicationType = ApplicationType.Wordpress, UserType = UserType.Person, UserId = 1, InstituteKey = "A" };
+        foreach (var (key, value) in new[]
+                 {
+                     ("WordpressApiUrl", Shop.Url), ("WoocommerceApiConsumerKey", ShopServer.ConsumerKey),
+                     ("WoocommerceApiConsumerSecret", ShopServer.ConsumerSecret), ("WordpressApiUser", ShopServer.ApiUser),
+                     ("WordpressApiSecret", ShopServer.ApiSecret), ("WoocommerceInstituteKey", "A"), ("Background_UserId", "1")
+                 })
+        {
+            await context.Uow.Setting.Value.STP_API_SetSettings(credential, key, value);
+        }
+        WordpressService.Config(context);
+    }
+
+    /// <summary>
     /// Reads rows straight from the SQL Server stand-in.
     /// </summary>
+    public static async Task Eventually(Func<Task<bool>> condition)
+    {
+        for (var tries = 0; !await condition(); tries++)
+        {
+            Assert.True(tries < 100, "the condition never held");
+            await Task.Delay(200);
+        }
+    }
+
     public async Task<List<dynamic>> Query(string database, string procedure, object? parameters = null)
     {
         await using var connection = new SqlConnection(Db(database));

@@ -2,10 +2,12 @@ using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.IdentityModel.Tokens;
 using SyleFen.Application.Interfaces;
+using SyleFen.Application.Models;
 using SyleFen.Application.Models.Wp;
 using SyleFen.DataLayer.Models;
 using SyleFen.Infrastructure.Enumeration;
 using WooCommerceNET;
+using WooCommerceNET.WooCommerce.v2;
 using WooCommerceNET.WooCommerce.v3;
 
 namespace SyleFen.Application.Services;
@@ -310,7 +312,7 @@ public static class WordpressService
         var groups = await WordpressService.WpApp.Value.TermMeta.GetAll(
             new Dictionary<string, string>() {
                 { "values", String.Join(",", groupIds.Where(w=>w!=null)) },
-                {"key","pacc_sku"}
+                {"key","pacc_sku_group"}
             }
         );
 
@@ -336,16 +338,22 @@ public static class WordpressService
         if (syncProductModel.pacc_product_categories)
         {
             newProduct.categories = new List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine>();
-            foreach (var groupId in groupIds)
+            for (var number = 1; number <= groupIds.Length; number++)
             {
+                var groupId = groupIds[number - 1];
                 if (groupId == null) { continue; }
-                var group = groups.FirstOrDefault(w => w.value == groupId.ToString());
+                var group = groups.FirstOrDefault(w => w.value == groupId + "-" + number);
                 if (group != null)
                 {
                     newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
                 }
             }
         }
+        var images = (await CTX.Uow.Product.Value.STP_API_GetProductImages(CTX.SessionUser.Credential, new[] { productId })).FirstOrDefault();
+        var apiAddress = CTX.AppSetting.Institutes.FirstOrDefault(w => w.Key == CTX.SessionUser.Credential.InstituteKey)?.ApiAddressFromDb;
+        newProduct.images = new[] { images?.Image1, images?.Image2 }
+            .Select((image, index) => image == null ? null : new WooCommerceNET.WooCommerce.v3.ProductImage { src = $"{apiAddress}/v1/wp/product-download-image/{productId}/{index + 1}/image.png" })
+            .Where(w => w != null).ToList();
 
         if (oldProduct != null)
         {
@@ -533,7 +541,7 @@ public static class WordpressService
                 string sku = "";
                 if (vA.Size != null && vA.Color != null)
                 {
-                    sku = oldProduct.sku + "-c" + vA.Color + "-s" + vA.Size;
+                    sku = oldProduct.sku + "-s" + vA.Size + "-c" + vA.Color;
                 }
                 else if (vA.Size != null)
                 {
@@ -700,36 +708,246 @@ public static class WordpressService
         }
     }
 
+    /// <summary>
+    /// Runs one import over its rows, telling its progress and end through its message; a failing
+    /// row is logged and the next one still runs.
+    /// </summary>
+    private static async ValueTask Import<T>(IAppContext ctx, string name, Action<bool> running, Action<string> message,
+        Func<Task<List<T>>> rows, Func<T, Task> each)
+    {
+        running(true);
+        try
+        {
+            var list = await rows();
+            for (var i = 0; i < list.Count; i++)
+            {
+                message($"در حال انجام: {i + 1} از {list.Count}");
+                try
+                {
+                    await each(list[i]);
+                }
+                catch (Exception ex)
+                {
+                    ctx.Logger.Log(ex.Message, name);
+                }
+            }
+            message("پایان یافت.");
+        }
+        catch (Exception ex)
+        {
+            message("خطا: " + ex.Message);
+            ctx.Logger.Log(ex.ToString(), name);
+        }
+        finally
+        {
+            running(false);
+        }
+    }
+
     public static ValueTask ImportUsers(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(ImportUsers), v => Import_Users_Running = v, m => Import_Users_Message = m,
+            () => ctx.Uow.Person.Value.STP_API_WP_SelectPersons(credential),
+            person => UpdateUser(ctx, new UpdatePersonRequest { PersonId = person.AccountId }));
 
     public static ValueTask ImportProductGroup(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(ImportProductGroup), v => Import_ProductGroup_Running = v, m => Import_ProductGroup_Message = m,
+            () => ctx.Uow.Product.Value.STP_API_SelectProductGroups(credential),
+            group => UpdateProductGroup(ctx, group.Id, group.Number));
 
     public static ValueTask ImportProductImage(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(ImportProductImage), v => Import_Product_Image_Running = v, m => Import_Product_Image_Message = m,
+            async () => (await ctx.Uow.Product.Value.STP_API_SelectProductHaveImage(credential))
+                .Where(w => w.ExistImage1 || w.ExistImage2).ToList(),
+            image => UpdateProductImage(ctx, image.Id));
 
     public static ValueTask ImportProduct(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(ImportProduct), v => Import_Product_Running = v, m => Import_Product_Message = m,
+            () => AllProducts(ctx, credential),
+            product => UpdateProduct(ctx, new UpdateProductRequest { ProductId = product.Id }));
 
     public static ValueTask ImportColor(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(ImportColor), v => Import_Color_Running = v, m => Import_Color_Message = m,
+            async () => (await ctx.Uow.Product.Value.STP_API_SelectColors(credential)).Select(s => s.Title).ToList(),
+            title => AddAttributeTerm("رنگ", title));
 
     public static ValueTask ImportSize(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(ImportSize), v => Import_Size_Running = v, m => Import_Size_Message = m,
+            async () => (await ctx.Uow.Product.Value.STP_API_SelectSizes(credential)).Select(s => s.Title).ToList(),
+            title => AddAttributeTerm("سایز", title));
 
     public static ValueTask ImportVariation(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(ImportVariation), v => Import_Variation_Running = v, m => Import_Variation_Message = m,
+            async () => await ctx.Uow.Product.Value.STP_API_SelectProductsRemain(credential,
+                (await WpApp.Value.Config.GetWarehouse()).pacc_warehouse.Value),
+            remain => UpdateVariation(ctx, new UpdateVariationRequest
+            {
+                ProductId = remain.ProductId, Size = remain.Size, Color = remain.Color, Quantity = (int?)remain.Quantity
+            }));
 
     public static ValueTask ImportProduct_Price(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(ImportProduct_Price), v => Import_Product_Price_Running = v, m => Import_Product_Price_Message = m,
+            () => AllProducts(ctx, credential),
+            async product =>
+            {
+                var priceConfig = await WpApp.Value.Config.GetPriceConfig();
+                var regular = Price(priceConfig.pacc_regular_price, product);
+                var sale = Price(priceConfig.pacc_sale_price, product);
+                foreach (var wpProduct in await Wc.Value.Product.GetAll(new() { { "sku", product.Id.ToString() } }))
+                {
+                    if (wpProduct.type != "variable")
+                    {
+                        await Wc.Value.Product.Update(wpProduct.id.Value, new WooCommerceNET.WooCommerce.v3.Product { regular_price = regular, sale_price = sale });
+                        continue;
+                    }
+                    foreach (var variation in await Wc.Value.Product.Variations.GetAll(wpProduct.id, new() { { "per_page", "100" } }))
+                    {
+                        await Wc.Value.Product.Variations.Update(variation.id.Value, new Variation { regular_price = regular, sale_price = sale }, wpProduct.id.Value);
+                    }
+                }
+            });
 
+    /// <summary>
+    /// The accounting price that the plugin's price setting names.
+    /// </summary>
+    private static decimal Price(string field, SyleFen.DataLayer.Models.Product product) => field switch
+    {
+        "SalePrice1" => product.SalePrice1,
+        "SalePrice2" => product.SalePrice2,
+        "SalePrice3" => product.SalePrice3,
+        "SalePrice4" => product.SalePrice4,
+        "SalePrice5" => product.SalePrice5,
+        _ => product.UserPrice
+    };
+
+    private static async Task<List<SyleFen.DataLayer.Models.Product>> AllProducts(IAppContext ctx, CredentialModel credential)
+    {
+        var products = new List<SyleFen.DataLayer.Models.Product>();
+        for (var page = await ctx.Uow.Product.Value.STP_API_WP_SelectProducts(credential, 0, 100); page.Count > 0;
+             page = await ctx.Uow.Product.Value.STP_API_WP_SelectProducts(credential, page[^1].Id, 100))
+        {
+            products.AddRange(page);
+        }
+        return products;
+    }
+
+    /// <summary>
+    /// Adds the title to the shop attribute's terms, and the attribute itself when it is missing.
+    /// </summary>
+    private static async Task AddAttributeTerm(string attributeName, string title)
+    {
+        var attribute = (await Wc.Value.Attribute.GetAll()).FirstOrDefault(w => w.name == attributeName)
+                        ?? await Wc.Value.Attribute.Add(new ProductAttribute { name = attributeName });
+        var terms = await Wc.Value.Attribute.Terms.GetAll(attribute.id, new() { { "per_page", "100" } });
+        if (terms.All(w => w.name != title))
+        {
+            await Wc.Value.Attribute.Terms.Add(new ProductAttributeTerm { name = title }, attribute.id.Value);
+        }
+    }
+
+    /// <summary>
+    /// Stores each paid or completed shop order that is not sent yet.
+    /// </summary>
     public static ValueTask SendOrders(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        throw new NotImplementedException();
+        Import(ctx, nameof(SendOrders), v => Send_Orders_Running = v, m => Send_Orders_Message = m,
+            async () => (await Wc.Value.Order.GetAll(new() { { "status", "processing,completed" }, { "per_page", "100" } }))
+                .Where(w => w.meta_data?.Any(m => m.key == SentOrderKey) != true).ToList(),
+            order => StoreOrder(ctx, ToOrderRequest(order)));
 
-    public static ValueTask AddOrderTask(CancellationToken token, IAppContext ctx, (AddOrderRequest order, CredentialModel credential) model) =>
-        throw new NotImplementedException();
+    public static async ValueTask AddOrderTask(CancellationToken token, IAppContext ctx, (AddOrderRequest order, CredentialModel credential) model)
+    {
+        await StoreOrder(ctx, model.order);
+    }
 
-    public static ValueTask AddOrder(CancellationToken token, IAppContext ctx, (ulong orderId, CredentialModel credential) model) =>
-        throw new NotImplementedException();
+    public static async ValueTask AddOrder(CancellationToken token, IAppContext ctx, (ulong orderId, CredentialModel credential) model)
+    {
+        await StoreOrder(ctx, ToOrderRequest(await Wc.Value.Order.Get(model.orderId)));
+    }
+
+    /// <summary>
+    /// The shop order meta that holds the invoice an order was stored as.
+    /// </summary>
+    private const string SentOrderKey = "pacc_invoice_id";
+
+    private static AddOrderRequest ToOrderRequest(Order order) => new()
+    {
+        OrderId = order.id.Value,
+        CustomerId = order.customer_id,
+        Paid = order.date_paid != null,
+        TransactionId = order.transaction_id,
+        PaymentMethod = order.payment_method,
+        Total = order.total ?? 0,
+        Items = order.line_items.Select(s => new AddOrderItem
+        {
+            ProductId = s.product_id ?? 0, VariationId = s.variation_id ?? 0, ProductSku = s.sku,
+            Quantity = s.quantity ?? 0, Price = s.price ?? 0
+        }).ToList()
+    };
+
+    /// <summary>
+    /// Stores a shop order as a sale invoice of the customer that carries its pacc_sku, from the
+    /// plugin's warehouse; a paid one also gets its payment as a document into the gateway's
+    /// account, linked to the invoice. The order is then marked sent in the shop.
+    /// </summary>
+    private static async Task StoreOrder(IAppContext ctx, AddOrderRequest order)
+    {
+        var skus = await WpApp.Value.UserMeta.GetAll(new() { { "key", "pacc_sku" } });
+        var customerId = int.Parse(skus.First(w => w.user_id == order.CustomerId).value);
+        var warehouse = (await WpApp.Value.Config.GetWarehouse()).pacc_warehouse;
+        var comment = "سفارش فروشگاه " + order.OrderId;
+        var invoice = await ctx.InvoiceService.Insert(new InsertInvoiceModel
+        {
+            LocalId = (int)order.OrderId,
+            CustomerId = customerId,
+            InvoiceType = InvoiceType.Sell,
+            InvoiceDate = DateTime.Now,
+            RegisterDateTime = DateTime.Now,
+            Comment = comment,
+            Items = order.Items.Select((item, index) => new InsertInvoiceItemModel
+            {
+                LocalId = index + 1,
+                RowNumber = index + 1,
+                ProductId = getIdFormProductSku(item.ProductSku).Value,
+                Size = getSizeFormProductSku(item.ProductSku),
+                Color = getColorFormProductSku(item.ProductSku),
+                Price = item.Price,
+                Count = item.Quantity,
+                Quantity = item.Quantity,
+                UnitRate = 1,
+                Warehouse = warehouse
+            }).ToList()
+        });
+        if (order.Paid)
+        {
+            var document = await ctx.DocumentService.Insert(new InsertDocumentModel
+            {
+                LocalId = (int)order.OrderId,
+                DocumentDate = DateTime.Now,
+                RegisterDateTime = DateTime.Now,
+                Comment = comment,
+                Items =
+                {
+                    new InsertDocumentItemModel
+                    {
+                        LocalId = 1,
+                        AmountIn = order.Total,
+                        SrcAccountId = customerId,
+                        DesAccountId = (await WpApp.Value.Config.GetGateway()).pacc_gateway.Value,
+                        Comment = comment,
+                        Bank = new DocumentItemBankModel
+                        {
+                            State = 1,
+                            RefNum = order.TransactionId ?? "",
+                            ResNum = order.OrderId.ToString(),
+                            TerminalId = order.PaymentMethod ?? ""
+                        }
+                    }
+                }
+            });
+            await ctx.InvoiceService.UpdateDocumentItemId(invoice.InvoiceId, document.Items[0].Id);
+        }
+        await Wc.Value.Order.Update(order.OrderId, new Order
+        {
+            meta_data = new() { new ProductMeta { key = SentOrderKey, value = invoice.InvoiceId.ToString() } }
+        });
+    }
 }

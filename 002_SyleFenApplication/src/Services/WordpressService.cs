@@ -777,12 +777,18 @@ public static class WordpressService
 
     public static ValueTask ImportVariation(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
         Import(ctx, nameof(ImportVariation), v => Import_Variation_Running = v, m => Import_Variation_Message = m,
-            async () => await ctx.Uow.Product.Value.STP_API_SelectProductsRemain(credential,
-                (await WpApp.Value.Config.GetWarehouse()).pacc_warehouse.Value),
-            remain => UpdateVariation(ctx, new UpdateVariationRequest
+            () => AllProducts(ctx, credential),
+            async product =>
             {
-                ProductId = remain.ProductId, Size = remain.Size, Color = remain.Color, Quantity = (int?)remain.Quantity
-            }));
+                var warehouse = (await WpApp.Value.Config.GetWarehouse()).pacc_warehouse.Value;
+                foreach (var remain in await ctx.Uow.Product.Value.STP_API_WP_SelectProductsRemain(credential, warehouse, product.Id, 1))
+                {
+                    await UpdateVariation(ctx, new UpdateVariationRequest
+                    {
+                        ProductId = remain.ProductId, Size = remain.Size, Color = remain.Color, Quantity = (int?)remain.Quantity
+                    });
+                }
+            });
 
     public static ValueTask ImportProduct_Price(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
         Import(ctx, nameof(ImportProduct_Price), v => Import_Product_Price_Running = v, m => Import_Product_Price_Message = m,

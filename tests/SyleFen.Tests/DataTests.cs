@@ -119,6 +119,8 @@ public class DataTests(ApiFixture api)
             Points = new[] { new { UserId = 1, Lat = 35.7m, Lang = 51.4m, Date = DateTime.Now } }
         });
         Assert.Equal(HttpStatusCode.OK, point.StatusCode);
+        var points = await api.Query("SyleFenA", "STUB_SelectTable", new { Name = "LocationPoints" });
+        Assert.Contains(points, p => (decimal)p.Lat == 35.7m && (decimal)p.Lang == 51.4m);
     }
 
     [Fact]

@@ -775,12 +775,17 @@ public static class WordpressService
             async () => (await ctx.Uow.Product.Value.STP_API_SelectSizes(credential)).Select(s => s.Title).ToList(),
             title => AddAttributeTerm("سایز", title));
 
-    public static ValueTask ImportVariation(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        Import(ctx, nameof(ImportVariation), v => Import_Variation_Running = v, m => Import_Variation_Message = m,
-            () => AllProducts(ctx, credential),
+    public static ValueTask ImportVariation(CancellationToken token, IAppContext ctx, CredentialModel credential)
+    {
+        var warehouse = 0;
+        return Import(ctx, nameof(ImportVariation), v => Import_Variation_Running = v, m => Import_Variation_Message = m,
+            async () =>
+            {
+                warehouse = (await WpApp.Value.Config.GetWarehouse()).pacc_warehouse.Value;
+                return await AllProducts(ctx, credential);
+            },
             async product =>
             {
-                var warehouse = (await WpApp.Value.Config.GetWarehouse()).pacc_warehouse.Value;
                 foreach (var remain in await ctx.Uow.Product.Value.STP_API_WP_SelectProductsRemain(credential, warehouse, product.Id, 1))
                 {
                     await UpdateVariation(ctx, new UpdateVariationRequest
@@ -789,13 +794,19 @@ public static class WordpressService
                     });
                 }
             });
+    }
 
-    public static ValueTask ImportProduct_Price(CancellationToken token, IAppContext ctx, CredentialModel credential) =>
-        Import(ctx, nameof(ImportProduct_Price), v => Import_Product_Price_Running = v, m => Import_Product_Price_Message = m,
-            () => AllProducts(ctx, credential),
+    public static ValueTask ImportProduct_Price(CancellationToken token, IAppContext ctx, CredentialModel credential)
+    {
+        WpPriceConfig priceConfig = null!;
+        return Import(ctx, nameof(ImportProduct_Price), v => Import_Product_Price_Running = v, m => Import_Product_Price_Message = m,
+            async () =>
+            {
+                priceConfig = await WpApp.Value.Config.GetPriceConfig();
+                return await AllProducts(ctx, credential);
+            },
             async product =>
             {
-                var priceConfig = await WpApp.Value.Config.GetPriceConfig();
                 var regular = Price(priceConfig.pacc_regular_price, product);
                 var sale = Price(priceConfig.pacc_sale_price, product);
                 foreach (var wpProduct in await Wc.Value.Product.GetAll(new() { { "sku", product.Id.ToString() } }))
@@ -811,6 +822,7 @@ public static class WordpressService
                     }
                 }
             });
+    }
 
     /// <summary>
     /// The accounting price that the plugin's price setting names.

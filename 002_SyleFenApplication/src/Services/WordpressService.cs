@@ -22,6 +22,10 @@ public static class WordpressService
     public static string WordpressApiUrl { get; set; }
     public static Lazy<WordpressPluginClient> WpApp { get; set; }
     public static Lazy<WCObject> Wc { get; set; }
+    /// <summary>
+    /// The stored background user of the stored institute, that the timed syncs run as.
+    /// </summary>
+    public static CredentialModel BackgroundCredential { get; set; }
 
     public static bool Import_Users_Running { get; set; }
     public static string Import_Users_Message { get; set; }
@@ -57,6 +61,7 @@ public static class WordpressService
             credential.InstituteKey = Get("WoocommerceInstituteKey");
             _ = int.TryParse(Get("Background_UserId"), out var userId);
             credential.UserId = userId;
+            BackgroundCredential = credential;
 
             var url = Get("WordpressApiUrl");
             var consumerKey = Get("WoocommerceApiConsumerKey");

@@ -1,7 +1,6 @@
 using SyleFen.Application.Interfaces;
 using SyleFen.Application.Services;
 using SyleFen.DataLayer.Models;
-using SyleFen.Infrastructure.Enumeration;
 
 namespace SyleFen.WebApi.BackgroundTask;
 
@@ -40,13 +39,9 @@ public abstract class TimedWordpressHostedService(IServiceScopeFactory scopeFact
             return;
         using var scope = scopeFactory.CreateScope();
         using var context = scope.ServiceProvider.GetRequiredService<IAppContext>();
-        var settings = context.Uow.Setting.Value;
-        var credential = new CredentialModel { ApplicationType = ApplicationType.Wordpress, UserType = UserType.Person };
-        credential.InstituteKey = (await settings.STP_API_GetSetting(credential, "WoocommerceInstituteKey"))?.Value;
-        _ = int.TryParse((await settings.STP_API_GetSetting(credential, "Background_UserId"))?.Value, out var userId);
-        credential.UserId = userId;
+        var credential = WordpressService.BackgroundCredential;
         if (DefaultBackgroundTaskQueue.RunAs(context, credential)
-            && (await settings.STP_API_GetSetting(credential, FlagKey))?.Value == bool.TrueString)
+            && (await context.Uow.Setting.Value.STP_API_GetSetting(credential, FlagKey))?.Value == bool.TrueString)
             await Run(token, context, credential);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for SQL Server, used because no SQL Server runs on these machines.
-// The stored procedures the data layer calls (see /work/shared/procedures.md), each working on
+// The stored procedures that the repositories of 003_SyleFenDataLayer call, each working on
 // the in-memory store of the connection's database. Unknown parameters are ignored.
 namespace SqlServerStub;
 

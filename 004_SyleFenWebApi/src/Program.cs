@@ -71,7 +71,7 @@ namespace SyleFen.WebApi
             builder.Services.AddExceptionHandler<AppExceptionHandler>();
 
             // JWT Auth
-            var jwtSecretKey = builder.Configuration["JwtSecretKey"];
+            var jwtSecretKey = builder.Configuration["JwtSecretKey"] ?? throw new InvalidOperationException("JwtSecretKey is not set");
             var validIssuer = builder.Configuration["ValidIssuer"];
             var validAudience = builder.Configuration["ValidAudience"];
             builder.Services.AddAuthentication("Bearer")
@@ -85,7 +85,7 @@ namespace SyleFen.WebApi
                         ValidateIssuerSigningKey = true,
                         ValidIssuer = validIssuer,
                         ValidAudience = validAudience,
-                        IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(jwtSecretKey ?? "test"))
+                        IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(jwtSecretKey))
                     };
                 });
 

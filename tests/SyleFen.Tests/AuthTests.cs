@@ -1,6 +1,8 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using SyleFen.Application.Interfaces;
 using SyleFen.Infrastructure.Enumeration;
@@ -18,6 +20,14 @@ public class AuthTests(ApiFixture api)
         var version = await api.Anonymous.GetFromJsonAsync<JsonElement>("/v1/version");
         Assert.Equal("1.30.0", version.GetProperty("version").GetString());
         Assert.Contains("/v1/wp/login", await api.Anonymous.GetStringAsync("/swagger/v1/swagger.json"));
+    }
+
+    [Fact]
+    public void The_program_does_not_start_without_its_signing_key()
+    {
+        using var factory = new WebApplicationFactory<SyleFen.WebApi.Program>().WithWebHostBuilder(b =>
+            b.UseContentRoot(Directory.CreateTempSubdirectory().FullName));
+        Assert.Equal("JwtSecretKey is not set", Assert.Throws<InvalidOperationException>(() => factory.CreateClient()).Message);
     }
 
     [Fact]
@@ -55,7 +65,12 @@ public class AuthTests(ApiFixture api)
     [Fact]
     public async Task A_token_opens_its_own_institute_database_only()
     {
-        Assert.Equal(HttpStatusCode.Unauthorized, (await api.Anonymous.GetAsync("/v1/public/institute-info")).StatusCode);
+        foreach (var route in new[] { "/v1/public/institute-info", "/v1/person?minPersonId=0&pageCount=10", "/v1/account/types",
+                     "/v1/account/invoice-account-type", "/v1/wp/SelectProductsForRemove" })
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, (await api.Anonymous.GetAsync(route)).StatusCode);
+        }
+        Assert.Equal(HttpStatusCode.Unauthorized, (await api.Anonymous.PostAsJsonAsync("/v1/person/insert", new { })).StatusCode);
         using var a = await api.ClientFor("A");
         using var b = await api.ClientFor("B");
         var infoA = await a.GetStringAsync("/v1/public/institute-info");

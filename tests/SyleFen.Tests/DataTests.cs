@@ -1,6 +1,8 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
+using SyleFen.Application.Services;
+using SyleFen.Infrastructure.Enumeration;
 using Xunit;
 
 namespace SyleFen.Tests;
@@ -145,10 +147,15 @@ public class DataTests(ApiFixture api)
     [Fact]
     public async Task An_unhandled_exception_answers_500_and_is_logged()
     {
-        var response = await api.Anonymous.GetAsync("/v1/wp/product-download-image/999/1/image.png");
+        using var client = await api.ClientFor("A", ApplicationType.Wordpress);
+        client.Timeout = TimeSpan.FromSeconds(30);
+        await api.ConnectShop();
+        WordpressService.WpApp = new(() => new WordpressPluginClient("http://127.0.0.1:1", "user", "secret"));
+        var response = await client.GetAsync("/v1/wp/SelectProductsForRemove");
+        await api.ConnectShop();
         Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         Assert.Equal("application/problem+json", response.Content.Headers.ContentType!.MediaType);
         var logs = await api.Query("SyleFenA", "STP_API_SelectLogs");
-        Assert.Contains(logs, l => ((string)l.Address).Contains("product-download-image/999"));
+        Assert.Contains(logs, l => ((string)l.Address).Contains("SelectProductsForRemove"));
     }
 }

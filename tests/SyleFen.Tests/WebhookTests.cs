@@ -53,7 +53,7 @@ public class WebhookTests(ApiFixture api)
         {
             ("/v1/sb_handler/UpdateQuantity", "UpdateQuantity", "<Data><ProductId>1</ProductId><Quantity>5</Quantity></Data>"),
             ("/v1/sb_handler/UpdatePerson", "UpdatePerson", "<Data><PersonId>1</PersonId></Data>"),
-            ("/v1/sb_handler/DeletePerson", "DeletePerson", "<Data><ProductId>1</ProductId></Data>"),
+            ("/v1/sb_handler/DeletePerson", "DeletePerson", "<Data><PersonId>1</PersonId></Data>"),
             ("/v1/sb_handler/UpdateProduct", "UpdateProduct", "<Data><ProductId>1</ProductId></Data>"),
             ("/v1/sb_handler/DeleteProduct", "DeleteProduct", "<Data><ProductId>1</ProductId></Data>"),
             ("/v1/public/sb_handler/UpdateQuantity", "UpdateQuantity", "<Data><ProductId>1</ProductId><Quantity>5</Quantity></Data>"),

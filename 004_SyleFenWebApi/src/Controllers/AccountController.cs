@@ -21,6 +21,7 @@ public class AccountController : BaseApiController<AccountController>
          return Ok(accounts);
     }
 
+    [Authorize]
     [Route("types")]
     [HttpGet]
     public async Task<IActionResult> Get_Types()
@@ -29,6 +30,7 @@ public class AccountController : BaseApiController<AccountController>
         return Ok(accounts);
     }
 
+    [Authorize]
     [Route("invoice-account-type")]
     [HttpGet]
     public async Task<IActionResult> Get_InvoiceAccountTypes()

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using SyleFen.Application.Interfaces;
@@ -5,6 +6,7 @@ using SyleFen.Application.Models;
 
 namespace SyleFen.WebApi.Controllers;
 
+[Authorize]
 [Route("/v1/person")]
 public class PersonController : BaseApiController<PersonController>
 {

@@ -290,10 +290,11 @@ namespace SyleFen.WebApi.Controllers
 
         [HttpGet]
         [Route("product-download-image/{id}/{number}/image.png")]
-        public async Task<FileContentResult> DownloadImage(int id, int number)
+        public async Task<IActionResult> DownloadImage(int id, int number)
         {
             var Images = await CTX.Uow.Product.Value.STP_API_GetProductImages(CTX.SessionUser.Credential, new int[] { id });
-            Byte[] imageBytes = number == 1 ? Images[0].Image1 : Images[0].Image2;
+            Byte[] imageBytes = number == 1 ? Images.FirstOrDefault()?.Image1 : Images.FirstOrDefault()?.Image2;
+            if (imageBytes == null) { return NotFound(); }
             string mimeType = GetImageMimeType(imageBytes);
             string filename = $"image.{GetImageExtension(mimeType)}";
             Response.Headers.Append("Content-Disposition", $"inline; filename={filename}");
@@ -567,6 +568,7 @@ namespace SyleFen.WebApi.Controllers
 
         [HttpGet]
         [Route("SelectProductsForRemove")]
+        [Authorize]
         public async Task<IActionResult> SelectProductsForRemove()
         {
             if (!WordpressService.WpIsConnected) { return BadRequest(); }
@@ -595,14 +597,14 @@ namespace SyleFen.WebApi.Controllers
                             i = i + 1;
                             await CTX.Uow.Setting.Value.STP_API_SetSettings(CTX.SessionUser.Credential, "WP_LastProductDeleteSync", i.ToString());
                         }
-                        catch { }
+                        catch { throw; }
                     }
                     await CTX.Uow.Setting.Value.STP_API_SetSettings(CTX.SessionUser.Credential, "WP_LastProductDeleteSync", "0");
                     return Ok();
                 }
                 catch
                 {
-                    continue;
+                    throw;
                 }
             }
         }

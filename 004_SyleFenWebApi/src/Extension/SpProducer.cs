@@ -29,7 +29,7 @@ public class SpProducer
         for (var index = 0; index < list.Length; index++)
         {
             var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
         }
     }
     public static async ValueTask SendUpdatePersonHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbUpdatePersonModel data) values)
@@ -51,7 +51,7 @@ public class SpProducer
         for (var index = 0; index < list.Length; index++)
         {
             var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
         }
     }
     public static async ValueTask SendUpdateProductHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbUpdateProductModel data) values)
@@ -73,7 +73,7 @@ public class SpProducer
         for (var index = 0; index < list.Length; index++)
         {
             var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
         }
     }
     public static async ValueTask SendDeleteProductHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbDeleteProductModel data) values)
@@ -95,7 +95,7 @@ public class SpProducer
         for (var index = 0; index < list.Length; index++)
         {
             var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
         }
     }
     public static async ValueTask SendDeletePersonHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbDeletePersonModel data) values)
@@ -117,7 +117,7 @@ public class SpProducer
         for (var index = 0; index < list.Length; index++)
         {
             var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2);
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
         }
     }
     public static async ValueTask SendGenericHook<T>(CancellationToken token,IAppContext? ctx,(CredentialModel credential,string key, T data) values)
@@ -138,20 +138,23 @@ public class SpProducer
         }
         foreach (var item in list)
         {
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item3);   
+            await sendPostRequest(ctx, item.Url,item.Token, values.Item3, token);   
         }
     }
-    public static async Task sendPostRequest( IAppContext ctx,string url, string token , object body)
+    public static async Task sendPostRequest( IAppContext ctx,string url, string token , object body, CancellationToken cancellationToken)
     {
-        var client = new RestClient(new RestClientOptions
+        using var client = new RestClient(new RestClientOptions
         {
-            MaxTimeout = -1,
+            Timeout = TimeSpan.FromSeconds(100),
         });
         var request = new RestRequest(url, Method.Post);
         request.AddHeader("Content-Type", "application/json");
-        request.AddHeader(token.Split(":")[0], token.Split(":")[1]);
+        if (token?.Contains(':') == true)
+        {
+            request.AddHeader(token.Split(":")[0], token.Split(":")[1]);
+        }
         request.AddBody(body, ContentType.Json);
-        var result = await client.ExecuteAsync(request);
+        var result = await client.ExecuteAsync(request, cancellationToken);
         if (result.IsSuccessful)
         {
             return;

@@ -9,6 +9,6 @@ namespace SyleFen.WebApi.Model.SbModels
     [XmlRoot(ElementName = "Data")]
     public class SbDeletePersonModel
     {
-        public int ProductId { get; set; }
+        public int PersonId { get; set; }
     }
 }

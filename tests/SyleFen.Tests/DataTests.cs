@@ -1,7 +1,10 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Microsoft.Extensions.DependencyInjection;
+using SyleFen.Application.Interfaces;
 using SyleFen.Application.Services;
+using SyleFen.DataLayer.Models;
 using SyleFen.Infrastructure.Enumeration;
 using Xunit;
 
@@ -51,6 +54,16 @@ public class DataTests(ApiFixture api)
         var found = await client.GetFromJsonAsync<JsonElement[]>($"/v1/person/search?term={Uri.EscapeDataString(title)}");
         Assert.All(found!, p => Assert.Contains(title, p.GetProperty("title").GetString()));
         Assert.Empty((await client.GetFromJsonAsync<JsonElement[]>("/v1/person/search?term=no-such-person"))!);
+    }
+
+    [Fact]
+    public async Task Product_remains_of_a_warehouse_hold_its_stock_only()
+    {
+        using var scope = api.Factory.Services.CreateScope();
+        var products = scope.ServiceProvider.GetRequiredService<IAppContext>().Uow.Product.Value;
+        var credential = new CredentialModel { ApplicationType = ApplicationType.Android, UserType = UserType.Person, UserId = 1, InstituteKey = "A" };
+        var remains = await products.STP_API_SelectProductsRemain(credential, 2);
+        Assert.Equal((decimal)await products.STP_API_GetProductRemain(credential, 1, 2), remains.Single(r => r.ProductId == 1).Quantity);
     }
 
     [Fact]

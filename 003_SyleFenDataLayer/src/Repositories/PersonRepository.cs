@@ -118,12 +118,15 @@ namespace SyleFen.DataLayer.Repositories
         }
 
         /// <summary>
-        /// Only the credentials and Term are sent, and no paging values are added here.
+        /// Term goes with the paging values of the whole list (from person 0, with no page limit),
+        /// so the search is not cut to one page.
         /// </summary>
         public async Task<List<Person>> STP_API_SearchPersons(CredentialModel credential, string term)
         {
             var parametrs = new DynamicParameters();
             parametrs = credential.AddToParameters(parametrs);
+            parametrs.Add("MinPersonId", 0);
+            parametrs.Add("PageCount", int.MaxValue);
             parametrs.Add("Term", term);
 
             return (await Context.Connection.Value.QueryAsync<Person>("STP_API_SelectPersons",

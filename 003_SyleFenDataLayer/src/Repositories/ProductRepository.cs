@@ -188,6 +188,7 @@ public class ProductRepository(DatabaseContext context, ILogger logger) : Generi
         DynamicParameters prm = new DynamicParameters();
 
         prm = credential.AddToParameters(prm);
+        prm.Add("WareHouseId", wareHouseId);
 
         var q = await Context.Connection.Value.QueryAsync<ProductVariation>("STP_API_SelectProductsRemain", prm, commandType: CommandType.StoredProcedure);
         return q.ToList();

@@ -77,24 +77,33 @@ public class UserRepository(DatabaseContext context, ILogger logger) : GenericRe
             connection = Context.Connection.Value;
         }
 
-        var res = await connection.QueryAsync("STP_API_SelectUsers", parameters,
-            commandType: System.Data.CommandType.StoredProcedure);
-
-        // UID and UName must be non-null int and string columns or the casts throw.
-        foreach (var item in res.ToList())
+        try
         {
-            var temp = (IDictionary<string, object>)item;
+            var res = await connection.QueryAsync("STP_API_SelectUsers", parameters,
+                commandType: System.Data.CommandType.StoredProcedure);
 
-            users.Add(new User
+            // UID and UName must be non-null int and string columns or the casts throw.
+            foreach (var item in res.ToList())
             {
-                Id = (int)temp["UID"],
-                Name = (string)temp["UName"],
-            });
-        }
+                var temp = (IDictionary<string, object>)item;
 
-        // Both branches are closed and disposed here, including the shared context connection.
-        connection.Close();
-        connection.Dispose();
+                users.Add(new User
+                {
+                    Id = (int)temp["UID"],
+                    Name = (string)temp["UName"],
+                });
+            }
+        }
+        finally
+        {
+            // Only the dedicated connection is closed and disposed here, also when the query or a
+            // cast throws; the shared context connection stays open for the context's other queries.
+            if (!connectionString.IsNullOrEmpty())
+            {
+                connection.Close();
+                connection.Dispose();
+            }
+        }
 
         return users;
     }

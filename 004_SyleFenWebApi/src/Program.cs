@@ -12,7 +12,6 @@ using SyleFen.Application.Services;
 using SyleFen.DataLayer.Context;
 using SyleFen.WebApi.BackgroundTask;
 using SyleFen.WebApi.Extension;
-using SyleFen.WebApi.Extention;
 
 namespace SyleFen.WebApi
 {
@@ -32,8 +31,7 @@ namespace SyleFen.WebApi
             {
                 // One context per request scope, opened on the startup connection string;
                 // InstituteMiddleware may later swap it to the tenant database.
-                var databaseContext = new DatabaseContext(db);
-                return databaseContext;
+                return new DatabaseContext(db);
             });
 
             builder.Services.AddScoped<IUnitOfWork, UnitOfWork>();
@@ -130,11 +128,11 @@ namespace SyleFen.WebApi
 
             // Only fa-IR is supported, so every request runs in that culture whatever the client
             // asks for.
-            var supportedCultures1 = new[] { "fa-IR" };
+            var supportedCultures = new[] { "fa-IR" };
             var localizationOptions = new RequestLocalizationOptions()
-                .SetDefaultCulture(supportedCultures1[0])
-                .AddSupportedCultures(supportedCultures1)
-                .AddSupportedUICultures(supportedCultures1);
+                .SetDefaultCulture(supportedCultures[0])
+                .AddSupportedCultures(supportedCultures)
+                .AddSupportedUICultures(supportedCultures);
             app.UseRequestLocalization(localizationOptions);
 
             app.UseSwagger();

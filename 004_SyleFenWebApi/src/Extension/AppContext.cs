@@ -43,8 +43,7 @@ namespace SyleFen.WebApi.Extension
         public IInvoiceService InvoiceService { get; }
         public IPersonService PersonService { get; }
         public IAuthService AuthService { get; }
-        public IAppLogger
-            Logger { get; }
+        public IAppLogger Logger { get; }
 
         /// <summary>
         /// Empty: the unit of work and other injected parts are released by their own scope.

@@ -15,14 +15,13 @@ namespace SyleFen.WebApi.Extension
     {
         public SessionUser(IHttpContextAccessor httpContextAccessor)
         {
-            var context = httpContextAccessor;
             IsAuthenticated = false;
 
-            if (context.HttpContext?.User?.Identity?.IsAuthenticated == true)
+            if (httpContextAccessor.HttpContext?.User?.Identity?.IsAuthenticated == true)
             {
                 // Claims are looked up by full claim-type URIs, which is how the JWT handler maps
                 // the standard short names.
-                var claims = context.HttpContext?.User?.Claims.ToList();
+                var claims = httpContextAccessor.HttpContext?.User?.Claims.ToList();
                 var userId = claims
                     ?.FirstOrDefault(c => c.Type ==
                                           "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier")
@@ -42,19 +41,19 @@ namespace SyleFen.WebApi.Extension
 
                 // A missing or unknown application type is left at the enum's default value,
                 // without an error.
-                Enum.TryParse(applicationType, ignoreCase: true, out ApplicationType appT);
+                Enum.TryParse(applicationType, ignoreCase: true, out ApplicationType applicationTypeValue);
                 // A missing or non-numeric user id becomes 0.
                 _ = int.TryParse(userId, out int userIdInt);
                 // Unlike the parses above, this one throws if the role claim is missing or not a
                 // UserType name, which fails resolution for that request.
-                var role1 = (UserType)Enum.Parse(typeof(UserType), role);
+                var userType = (UserType)Enum.Parse(typeof(UserType), role);
 
                 IsAuthenticated = true;
                 Credential = new CredentialModel
                 {
                     UserId = userIdInt,
-                    UserType = role1,
-                    ApplicationType = appT,
+                    UserType = userType,
+                    ApplicationType = applicationTypeValue,
                     InstituteKey = instituteKey
                 };
             }

@@ -16,7 +16,7 @@ public class SpProducer
         {
             return;
         }
-       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "UpdateQuantity_Hook_List");
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.credential, "UpdateQuantity_Hook_List");
        if (setting == null || setting.Value.IsNullOrEmpty())
        {
             return;
@@ -26,10 +26,9 @@ public class SpProducer
         {
             return;
         }
-        for (var index = 0; index < list.Length; index++)
+        foreach (var item in list)
         {
-            var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
+            await sendPostRequest(ctx, item.Url,item.Token, values.data, token);
         }
     }
     public static async ValueTask SendUpdatePersonHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbUpdatePersonModel data) values)
@@ -38,95 +37,7 @@ public class SpProducer
         {
             return;
         }
-       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "UpdatePerson_Hook_List");
-        if (setting == null || setting.Value.IsNullOrEmpty())
-        {
-            return;
-        }
-        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
-        if (list==null)
-        {
-            return;
-        }
-        for (var index = 0; index < list.Length; index++)
-        {
-            var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
-        }
-    }
-    public static async ValueTask SendUpdateProductHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbUpdateProductModel data) values)
-    {
-        if (ctx == null)
-        {
-            return;
-        }
-       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "UpdateProduct_Hook_List");
-        if (setting == null || setting.Value.IsNullOrEmpty())
-        {
-            return;
-        }
-        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
-        if (list==null)
-        {
-            return;
-        }
-        for (var index = 0; index < list.Length; index++)
-        {
-            var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
-        }
-    }
-    public static async ValueTask SendDeleteProductHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbDeleteProductModel data) values)
-    {
-        if (ctx == null)
-        {
-            return;
-        }
-       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "DeleteProduct_Hook_List");
-        if (setting == null || setting.Value.IsNullOrEmpty())
-        {
-            return;
-        }
-        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
-        if (list==null)
-        {
-            return;
-        }
-        for (var index = 0; index < list.Length; index++)
-        {
-            var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
-        }
-    }
-    public static async ValueTask SendDeletePersonHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbDeletePersonModel data) values)
-    {
-        if (ctx == null)
-        {
-            return;
-        }
-       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, "DeletePerson_Hook_List");
-        if (setting == null || setting.Value.IsNullOrEmpty())
-        {
-            return;
-        }
-        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
-        if (list==null)
-        {
-            return;
-        }
-        for (var index = 0; index < list.Length; index++)
-        {
-            var item = list[index];
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item2, token);
-        }
-    }
-    public static async ValueTask SendGenericHook<T>(CancellationToken token,IAppContext? ctx,(CredentialModel credential,string key, T data) values)
-    {
-        if (ctx == null)
-        {
-            return;
-        }
-        var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.Item1, values.Item2);
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.credential, "UpdatePerson_Hook_List");
         if (setting == null || setting.Value.IsNullOrEmpty())
         {
             return;
@@ -138,7 +49,91 @@ public class SpProducer
         }
         foreach (var item in list)
         {
-            await sendPostRequest(ctx, item.Url,item.Token, values.Item3, token);   
+            await sendPostRequest(ctx, item.Url,item.Token, values.data, token);
+        }
+    }
+    public static async ValueTask SendUpdateProductHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbUpdateProductModel data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.credential, "UpdateProduct_Hook_List");
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        foreach (var item in list)
+        {
+            await sendPostRequest(ctx, item.Url,item.Token, values.data, token);
+        }
+    }
+    public static async ValueTask SendDeleteProductHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbDeleteProductModel data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.credential, "DeleteProduct_Hook_List");
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        foreach (var item in list)
+        {
+            await sendPostRequest(ctx, item.Url,item.Token, values.data, token);
+        }
+    }
+    public static async ValueTask SendDeletePersonHook(CancellationToken token,IAppContext? ctx,(CredentialModel credential, SbDeletePersonModel data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+       var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.credential, "DeletePerson_Hook_List");
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        foreach (var item in list)
+        {
+            await sendPostRequest(ctx, item.Url,item.Token, values.data, token);
+        }
+    }
+    public static async ValueTask SendGenericHook<T>(CancellationToken token,IAppContext? ctx,(CredentialModel credential,string key, T data) values)
+    {
+        if (ctx == null)
+        {
+            return;
+        }
+        var setting=await ctx.Uow.Setting.Value.STP_API_GetSetting(values.credential, values.key);
+        if (setting == null || setting.Value.IsNullOrEmpty())
+        {
+            return;
+        }
+        var list = JsonConvert.DeserializeObject<SbHookConsumer[]>(setting.Value);
+        if (list==null)
+        {
+            return;
+        }
+        foreach (var item in list)
+        {
+            await sendPostRequest(ctx, item.Url,item.Token, values.data, token);   
         }
     }
     public static async Task sendPostRequest( IAppContext ctx,string url, string token , object body, CancellationToken cancellationToken)

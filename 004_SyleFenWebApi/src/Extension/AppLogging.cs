@@ -1,6 +1,6 @@
 using Microsoft.Extensions.Logging;
 
-namespace SyleFen.WebApi.Extention
+namespace SyleFen.WebApi.Extension
 {
     public class AppLogging
     {

@@ -25,8 +25,6 @@ public class InvoiceController : BaseApiController<InvoiceController>
     {
         try
         {
-            var jsonStr = JsonConvert.SerializeObject(model);
-
             var insertInvoice = await CTX.InvoiceService.Insert(model);
             return Ok(insertInvoice);
         }

@@ -20,9 +20,9 @@ public class PersonController : BaseApiController<PersonController>
     {
         try
         {
-            var products = await CTX.Uow.Person.Value.STP_API_SelectPersons(CTX.SessionUser.Credential, minPersonId,
+            var persons = await CTX.Uow.Person.Value.STP_API_SelectPersons(CTX.SessionUser.Credential, minPersonId,
                 pageCount);
-            return Ok(products);
+            return Ok(persons);
         }
         catch (Exception)
         {
@@ -34,8 +34,8 @@ public class PersonController : BaseApiController<PersonController>
     [HttpGet]
     public async Task<IActionResult> Get_Search([FromQuery] string term)
     {
-        var products = await CTX.Uow.Person.Value.STP_API_SearchPersons(CTX.SessionUser.Credential, term);
-        return Ok(products);
+        var persons = await CTX.Uow.Person.Value.STP_API_SearchPersons(CTX.SessionUser.Credential, term);
+        return Ok(persons);
     }
 
     [Route("contacts")]
@@ -50,8 +50,8 @@ public class PersonController : BaseApiController<PersonController>
     [HttpGet]
     public async Task<IActionResult> Get_Groups()
     {
-        var st = await CTX.Uow.Person.Value.STP_API_SelectPersonGroups(CTX.SessionUser.Credential);
-        return Ok(st);
+        var groups = await CTX.Uow.Person.Value.STP_API_SelectPersonGroups(CTX.SessionUser.Credential);
+        return Ok(groups);
     }
 
     [Route("zones")]
@@ -98,7 +98,7 @@ public class PersonController : BaseApiController<PersonController>
     [HttpGet]
     public async Task<IActionResult> Get_Visitors()
     {
-        var resSota = await CTX.Uow.User.Value.STP_API_SelectVisitor(CTX.SessionUser.Credential);
-        return Ok(resSota);
+        var visitors = await CTX.Uow.User.Value.STP_API_SelectVisitor(CTX.SessionUser.Credential);
+        return Ok(visitors);
     }
 }

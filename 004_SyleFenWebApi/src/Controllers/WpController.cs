@@ -118,20 +118,20 @@ namespace SyleFen.WebApi.Controllers
 
         private async Task AddConsumer(SyleFen.DataLayer.Models.CredentialModel credential, string hook, string url, string token)
         {
-            var UpdatePerson_Hook_List = await CTX.Uow.Setting.Value.STP_API_GetSetting(credential, hook);
-            var UpdatePerson_Hook = new List<SbHookConsumer>();
-            if (UpdatePerson_Hook_List != null && !string.IsNullOrEmpty(UpdatePerson_Hook_List.Value))
+            var hookListSetting = await CTX.Uow.Setting.Value.STP_API_GetSetting(credential, hook);
+            var hookList = new List<SbHookConsumer>();
+            if (hookListSetting != null && !string.IsNullOrEmpty(hookListSetting.Value))
             {
                 try
                 {
-                    UpdatePerson_Hook = JsonConvert.DeserializeObject<List<SbHookConsumer>>(UpdatePerson_Hook_List.Value) ?? UpdatePerson_Hook;
+                    hookList = JsonConvert.DeserializeObject<List<SbHookConsumer>>(hookListSetting.Value) ?? hookList;
                 }
                 catch { }
             }
-            UpdatePerson_Hook.RemoveAll(w => w.Url == url);
-            UpdatePerson_Hook.Add(new SbHookConsumer() { Url = url, Token = token });
-            var UpdatePerson_Hook_json = JsonConvert.SerializeObject(UpdatePerson_Hook);
-            await CTX.Uow.Setting.Value.STP_API_SetSettings(credential, hook, UpdatePerson_Hook_json);
+            hookList.RemoveAll(w => w.Url == url);
+            hookList.Add(new SbHookConsumer() { Url = url, Token = token });
+            var hookListJson = JsonConvert.SerializeObject(hookList);
+            await CTX.Uow.Setting.Value.STP_API_SetSettings(credential, hook, hookListJson);
         }
 
         [HttpGet]
@@ -171,7 +171,7 @@ namespace SyleFen.WebApi.Controllers
         [HttpGet]
         [Route("ttttttt")]
         [Authorize]
-        public async Task<IActionResult> TTTTT()
+        public async Task<IActionResult> WarehouseAndGateway()
         {
             if (!WordpressService.WpIsConnected) { return BadRequest(); }
             var GetWarehouse = await WordpressService.WpApp.Value.Config.GetWarehouse();
@@ -188,8 +188,8 @@ namespace SyleFen.WebApi.Controllers
         [Authorize]
         public async Task<IActionResult> ListBanks()
         {
-            var banck = await CTX.Uow.Account.Value.STP_API_SelectAccountsL1(CTX.SessionUser.Credential);
-            var Result = banck.Where(w => w.AccountTypeId == 4).ToList();
+            var accounts = await CTX.Uow.Account.Value.STP_API_SelectAccountsL1(CTX.SessionUser.Credential);
+            var Result = accounts.Where(w => w.AccountTypeId == 4).ToList();
             return Ok(Result);
         }
 

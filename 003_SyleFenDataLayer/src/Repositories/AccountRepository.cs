@@ -86,13 +86,12 @@ namespace SyleFen.DataLayer.Repositories
 		{
 			var parameters = new DynamicParameters();
 			parameters = credential.AddToParameters(parameters);
-			dynamic result = await Context.Connection.Value.QueryAsync(
+			var result = await Context.Connection.Value.QueryAsync(
 				"STP_API_SelectAccountsL0",
 				parameters,
 				commandType: CommandType.StoredProcedure);
-			var queryResult = ((IEnumerable<dynamic>)result).ToList();
 			var returnedResult = new List<AccountsL0>();
-			foreach (var item in queryResult)
+			foreach (var item in result)
 			{
 				// Dapper's untyped rows implement IDictionary<string, object>, which allows column
 				// lookup by name.

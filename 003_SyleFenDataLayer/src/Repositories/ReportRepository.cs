@@ -53,7 +53,7 @@ public class ReportRepository(DatabaseContext context, ILogger logger) : Generic
     /// Runs any named stored procedure with paging, sort and filters, returning untyped rows;
     /// filter names become parameter names.
     /// </summary>
-    public async Task<List<object>> Report(CredentialModel credential, string storedProcedure, int page, int? rowsPerPage, string? sort, int? sortDirection, int? accountId, List<(string, object)> filters)
+    public async Task<List<object>> Report(CredentialModel credential, string storedProcedure, int page, int? rowsPerPage, string? sort, int? sortDirection, int? accountId, List<(string columnName, object value)> filters)
     {
         var parameters = new DynamicParameters();
         parameters = credential.AddToParameters(parameters);
@@ -63,7 +63,7 @@ public class ReportRepository(DatabaseContext context, ILogger logger) : Generic
         parameters.Add("SortDirection", sortDirection);
         // AccountId is bound from the argument unless a filter named AccountId exists and the
         // argument is null; then the filter value supplies it instead.
-        if (filters.All(a => a.Item1 != "AccountId") || accountId.HasValue)
+        if (filters.All(a => a.columnName != "AccountId") || accountId.HasValue)
         {
             parameters.Add("AccountId", accountId);
         }
@@ -71,9 +71,9 @@ public class ReportRepository(DatabaseContext context, ILogger logger) : Generic
         {
             // When accountId has a value, a filter named AccountId is skipped so the parameter is
             // never added twice.
-            if (item.Item1 != "AccountId" || !accountId.HasValue)
+            if (item.columnName != "AccountId" || !accountId.HasValue)
             {
-                parameters.Add(item.Item1, item.Item2.ToString());
+                parameters.Add(item.columnName, item.value.ToString());
             }
         }
 

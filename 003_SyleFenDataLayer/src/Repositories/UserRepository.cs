@@ -85,12 +85,12 @@ public class UserRepository(DatabaseContext context, ILogger logger) : GenericRe
             // UID and UName must be non-null int and string columns or the casts throw.
             foreach (var item in res.ToList())
             {
-                var temp = (IDictionary<string, object>)item;
+                var row = (IDictionary<string, object>)item;
 
                 users.Add(new User
                 {
-                    Id = (int)temp["UID"],
-                    Name = (string)temp["UName"],
+                    Id = (int)row["UID"],
+                    Name = (string)row["UName"],
                 });
             }
         }

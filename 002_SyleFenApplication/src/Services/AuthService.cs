@@ -19,7 +19,7 @@ public class AuthService : BaseService<AuthService>, IAuthService
     {
         var response = await AskLicenceServer("verify", new
         {
-            ApplicationType = (CrmApplicationType)(int)applicationType,
+            ApplicationType = (CrmApplicationType)applicationType,
             Code = code,
             ActivationToken = activationToken,
             DeviceCode = deviceCode,

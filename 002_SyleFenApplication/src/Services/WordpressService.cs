@@ -536,30 +536,29 @@ public static class WordpressService
 
             foreach (var productVariation in productsVariations)
             {
-                var vA = productVariation;
-                if (vA.Size == null && vA.Color == null)
+                if (productVariation.Size == null && productVariation.Color == null)
                 {
-                    newParent.stock_quantity = vA.Quantity == null ? null : (int)vA.Quantity;
+                    newParent.stock_quantity = productVariation.Quantity == null ? null : (int)productVariation.Quantity;
                     continue;
                 }
                 newParent.type = "variable";
                 string sku = "";
-                if (vA.Size != null && vA.Color != null)
+                if (productVariation.Size != null && productVariation.Color != null)
                 {
-                    sku = oldProduct.sku + "-s" + vA.Size + "-c" + vA.Color;
+                    sku = oldProduct.sku + "-s" + productVariation.Size + "-c" + productVariation.Color;
                 }
-                else if (vA.Size != null)
+                else if (productVariation.Size != null)
                 {
-                    sku = oldProduct.sku + "-s" + vA.Size;
+                    sku = oldProduct.sku + "-s" + productVariation.Size;
                 }
-                else if (vA.Color != null)
+                else if (productVariation.Color != null)
                 {
-                    sku = oldProduct.sku + "-c" + vA.Color;
+                    sku = oldProduct.sku + "-c" + productVariation.Color;
                 }
 
                 var updateVariation = new WooCommerceNET.WooCommerce.v3.Variation()
                 {
-                    stock_quantity = vA.Quantity == null ? null : (int)vA.Quantity,
+                    stock_quantity = productVariation.Quantity == null ? null : (int)productVariation.Quantity,
                     manage_stock = true,
                 };
                 switch (priceConfig.pacc_regular_price)
@@ -587,14 +586,14 @@ public static class WordpressService
                 {
                     updateVariation.sku = sku;
                     updateVariation.attributes = new List<WooCommerceNET.WooCommerce.v3.VariationAttribute>();
-                    if (vA.Size != null)
+                    if (productVariation.Size != null)
                     {
-                        var size = productSizes.Value.FirstOrDefault(w => w.Id == vA.Size && w.Id == vA.Size);
+                        var size = productSizes.Value.FirstOrDefault(w => w.Id == productVariation.Size);
                         updateVariation.attributes.Add(new WooCommerceNET.WooCommerce.v3.VariationAttribute() { name = "سایز", option = size.Title });
                     }
-                    if (vA.Color != null)
+                    if (productVariation.Color != null)
                     {
-                        var color = productColors.Value.FirstOrDefault(w => w.Id == vA.Color);
+                        var color = productColors.Value.FirstOrDefault(w => w.Id == productVariation.Color);
                         updateVariation.attributes.Add(new WooCommerceNET.WooCommerce.v3.VariationAttribute() { name = "رنگ", option = color.Title });
                     }
                     await WordpressService.Wc.Value.Product.Variations.Add(updateVariation, oldProduct.id.GetValueOrDefault());
@@ -674,8 +673,8 @@ public static class WordpressService
                 {
                     sku = product.sku + "-c" + model.Color;
                 }
-                var updatePerson_Hook = variations.Value.FirstOrDefault(w => w.sku == sku);
-                if (updatePerson_Hook == null)
+                var wpVariation = variations.Value.FirstOrDefault(w => w.sku == sku);
+                if (wpVariation == null)
                 {
                     var variation = new WooCommerceNET.WooCommerce.v3.Variation()
                     {
@@ -686,7 +685,7 @@ public static class WordpressService
                     };
                     if (model.Size != null)
                     {
-                        var size = productSizes.Value.FirstOrDefault(w => model.Size != null && w.Id == model.Size && w.Id == model.Size);
+                        var size = productSizes.Value.FirstOrDefault(w => model.Size != null && w.Id == model.Size);
                         variation.attributes.Add(new WooCommerceNET.WooCommerce.v3.VariationAttribute() { name = "سایز", option = size.Title });
                     }
                     if (model.Color != null)
@@ -699,7 +698,7 @@ public static class WordpressService
                 else
                 {
                     await WordpressService.Wc.Value.Product.Variations.Update(
-                        updatePerson_Hook.id.Value,
+                        wpVariation.id.Value,
                         new Variation { stock_quantity = model.Quantity, manage_stock = true },
                         product.id.Value);
                 }

@@ -44,7 +44,7 @@ public class AuthService : BaseService<AuthService>, IAuthService
     /// </summary>
     private async Task<CrmActivationResponseModel?> AskLicenceServer(string route, object body)
     {
-        var client = new RestClient(new RestClientOptions(CTX.AppSetting.LicenceServerUrl));
+        using var client = new RestClient(new RestClientOptions(CTX.AppSetting.LicenceServerUrl));
         var request = new RestRequest(route, Method.Post);
         request.AddBody(body, ContentType.Json);
         var result = await client.ExecuteAsync<CrmActivationResponseModel>(request);

@@ -342,17 +342,7 @@ public static class WordpressService
         }
         if (syncProductModel.pacc_product_categories)
         {
-            newProduct.categories = new List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine>();
-            for (var number = 1; number <= groupIds.Length; number++)
-            {
-                var groupId = groupIds[number - 1];
-                if (groupId == null) { continue; }
-                var group = groups.FirstOrDefault(w => w.value == groupId + "-" + number);
-                if (group != null)
-                {
-                    newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                }
-            }
+            newProduct.categories = CategoryLines(product, groups);
         }
         var images = (await CTX.Uow.Product.Value.STP_API_GetProductImages(CTX.SessionUser.Credential, new[] { productId })).FirstOrDefault();
         var apiAddress = CTX.AppSetting.Institutes.FirstOrDefault(w => w.Key == CTX.SessionUser.Credential.InstituteKey)?.ApiAddressFromDb;
@@ -419,42 +409,7 @@ public static class WordpressService
             }
             if (syncProductModel.pacc_product_categories)
             {
-                newProduct.categories = new List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine>();
-
-                if (product.GroupId1 != null)
-                {
-                    var group = groups.FirstOrDefault(w => w.value == product.GroupId1.ToString() + "-1");
-                    if (group != null)
-                    {
-                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                    }
-                }
-                if (product.GroupId2 != null)
-                {
-                    var group = groups.FirstOrDefault(w => w.value == product.GroupId2.ToString()+"-2");
-                    if (group != null)
-                    {
-                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                    }
-                }
-                if (product.GroupId3 != null)
-                {
-                    var group = groups.FirstOrDefault(w => w.value == product.GroupId3.ToString()+"-3");
-                    if (group != null)
-                    {
-                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                    }
-                }
-                if (product.GroupId4 != null)
-                {
-                    var group = groups.FirstOrDefault(w => w.value == product.GroupId4.ToString()+"-4");
-                    if (group != null)
-                    {
-                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                    }
-                }
-
-
+                newProduct.categories = CategoryLines(product, groups);
             }
 
             oldProduct = await WordpressService.Wc.Value.Product.Update(newProduct.id.GetValueOrDefault(), newProduct);
@@ -480,39 +435,7 @@ public static class WordpressService
             }
             if (syncProductModel.pacc_product_categories)
             {
-                newProduct.categories = new List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine>();
-                if (product.GroupId1 != null)
-                {
-                    var group = groups.FirstOrDefault(w => w.value == product.GroupId1.ToString() + "-1");
-                    if (group != null)
-                    {
-                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                    }
-                }
-                if (product.GroupId2 != null)
-                {
-                    var group = groups.FirstOrDefault(w => w.value == product.GroupId2.ToString() + "-2");
-                    if (group != null)
-                    {
-                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                    }
-                }
-                if (product.GroupId3 != null)
-                {
-                    var group = groups.FirstOrDefault(w => w.value == product.GroupId3.ToString() + "-3");
-                    if (group != null)
-                    {
-                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                    }
-                }
-                if (product.GroupId4 != null)
-                {
-                    var group = groups.FirstOrDefault(w => w.value == product.GroupId4.ToString() + "-4");
-                    if (group != null)
-                    {
-                        newProduct.categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
-                    }
-                }
+                newProduct.categories = CategoryLines(product, groups);
             }
             oldProduct = await WordpressService.Wc.Value.Product.Add(newProduct);
         }
@@ -561,26 +484,8 @@ public static class WordpressService
                     stock_quantity = productVariation.Quantity == null ? null : (int)productVariation.Quantity,
                     manage_stock = true,
                 };
-                switch (priceConfig.pacc_regular_price)
-                {
-                    case "SalePrice1": updateVariation.regular_price = product.SalePrice1; break;
-                    case "SalePrice2": updateVariation.regular_price = product.SalePrice2; break;
-                    case "SalePrice3": updateVariation.regular_price = product.SalePrice3; break;
-                    case "SalePrice4": updateVariation.regular_price = product.SalePrice4; break;
-                    case "SalePrice5": updateVariation.regular_price = product.SalePrice5; break;
-                    case "UserPrice": updateVariation.regular_price = product.UserPrice; break;
-                    default: updateVariation.regular_price = product.UserPrice; break;
-                }
-                switch (priceConfig.pacc_sale_price)
-                {
-                    case "SalePrice1": updateVariation.sale_price = product.SalePrice1; break;
-                    case "SalePrice2": updateVariation.sale_price = product.SalePrice2; break;
-                    case "SalePrice3": updateVariation.sale_price = product.SalePrice3; break;
-                    case "SalePrice4": updateVariation.sale_price = product.SalePrice4; break;
-                    case "SalePrice5": updateVariation.sale_price = product.SalePrice5; break;
-                    case "UserPrice": updateVariation.sale_price = product.UserPrice; break;
-                    default: updateVariation.sale_price = product.UserPrice; break;
-                }
+                updateVariation.regular_price = Price(priceConfig.pacc_regular_price, product);
+                updateVariation.sale_price = Price(priceConfig.pacc_sale_price, product);
                 var wpVariation = variationsWP.Value.FirstOrDefault(w => w.sku == sku);
                 if (wpVariation == null)
                 {
@@ -607,26 +512,8 @@ public static class WordpressService
         }
         else
         {
-            switch (priceConfig.pacc_regular_price)
-            {
-                case "SalePrice1": newParent.regular_price = product.SalePrice1; break;
-                case "SalePrice2": newParent.regular_price = product.SalePrice2; break;
-                case "SalePrice3": newParent.regular_price = product.SalePrice3; break;
-                case "SalePrice4": newParent.regular_price = product.SalePrice4; break;
-                case "SalePrice5": newParent.regular_price = product.SalePrice5; break;
-                case "UserPrice": newParent.regular_price = product.UserPrice; break;
-                default: newParent.regular_price = product.UserPrice; break;
-            }
-            switch (priceConfig.pacc_sale_price)
-            {
-                case "SalePrice1": newParent.sale_price = product.SalePrice1; break;
-                case "SalePrice2": newParent.sale_price = product.SalePrice2; break;
-                case "SalePrice3": newParent.sale_price = product.SalePrice3; break;
-                case "SalePrice4": newParent.sale_price = product.SalePrice4; break;
-                case "SalePrice5": newParent.sale_price = product.SalePrice5; break;
-                case "UserPrice": newParent.sale_price = product.UserPrice; break;
-                default: newParent.sale_price = product.UserPrice; break;
-            }
+            newParent.regular_price = Price(priceConfig.pacc_regular_price, product);
+            newParent.sale_price = Price(priceConfig.pacc_sale_price, product);
         }
 
         await WordpressService.Wc.Value.Product.Update(newParent.id.GetValueOrDefault(), newParent);
@@ -826,6 +713,27 @@ public static class WordpressService
                     }
                 }
             });
+    }
+
+    /// <summary>
+    /// The shop categories of the product's groups that the shop already holds; group n of the
+    /// product is the term whose pacc_sku_group is "{groupId}-{n}".
+    /// </summary>
+    private static List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine> CategoryLines(SyleFen.DataLayer.Models.Product product, List<TermMeta> groups)
+    {
+        var categories = new List<WooCommerceNET.WooCommerce.v3.ProductCategoryLine>();
+        var groupIds = new[] { product.GroupId1, product.GroupId2, product.GroupId3, product.GroupId4 };
+        for (var number = 1; number <= groupIds.Length; number++)
+        {
+            var groupId = groupIds[number - 1];
+            if (groupId == null) { continue; }
+            var group = groups.FirstOrDefault(w => w.value == groupId + "-" + number);
+            if (group != null)
+            {
+                categories.Add(new WooCommerceNET.WooCommerce.v3.ProductCategoryLine() { id = group.term_id });
+            }
+        }
+        return categories;
     }
 
     /// <summary>
